@@ -7,9 +7,9 @@ public class RawMarkdownViewModel : ViewModelBase
 {
     private readonly Func<StringBuilder> _markdownProvider;
 	
-	public RawMarkdownViewModel(Func<StringBuilder> markdown)
+	public RawMarkdownViewModel(Func<StringBuilder> markdownProvider)
     {
-        _markdownProvider = markdown;
+        _markdownProvider = markdownProvider;
     }
 	
     /// <summary>
